@@ -1,0 +1,13 @@
+namespace ZenlaLor
+{
+    internal static class Statics
+    {
+        public static bool LogNetworkError = false;
+
+        /// <summary>
+        /// Launcher version string.
+        /// </summary>
+        public static string Version = "2.7";
+        
+    }
+}
