@@ -33,7 +33,7 @@ public static class EQCommunity
         Console.ForegroundColor = ConsoleColor.Magenta;
         // Unicode input encoding lets emoji and other non-ASCII text typed on later screens reach
         // the server intact.
-        Console.InputEncoding = System.Text.Encoding.Unicode;
+        Console.InputEncoding = System.Text.Encoding.UTF8;
         Console.WriteLine("Loading...");
         // Check if we are registered to the eq community:
         if (string.IsNullOrEmpty(Config.GetString("EQCommunityLoginIdentifier")))
@@ -885,6 +885,8 @@ public static class EQCommunity
         var buttons = MessageBoxButtons.OK;
         var icons = MessageBoxIcon.Warning;
         MessageBox.Show(main,title,buttons, icons);
+        // The message box leaves its synchronization context on this thread under Mono (see Setup.Settings).
+        WindowsFormsSynchronizationContext.Uninstall();
         ShowCommunityHome();
     }
 
@@ -1208,7 +1210,7 @@ public static class EQCommunity
         // Check if we want to use the new layout :3
         var PText = SplitTesting.GetGroup("CommunityProfile").Result;
         var New = false;
-        if (PText.Type == SplitTestType.BackEndTest)
+        if (PText.Type == GroupType.General)
         {
             switch (PText.Name)
             {
@@ -1522,7 +1524,7 @@ public static class EQCommunity
         Console.CursorTop -= 2;
         // Set again here so emoji input is read as Unicode even if the encoding was changed since
         // the home screen.
-        Console.InputEncoding = System.Text.Encoding.Unicode;
+        Console.InputEncoding = System.Text.Encoding.UTF8;
         var Bio = Console.ReadLine();
         Console.Clear();
         Console.WriteLine("Loading...");

@@ -55,15 +55,15 @@ internal static class FileSelector
             else if (Selection.Result == Models.SelectResult.Back)
             {
                 // Back trims the last path segment, e.g. "C:\Games\EQ" becomes "C:\Games"; "/" is
-                // tried only when the backslash search lands at index 0.
+                // tried when there is no backslash.
                 var Index = OldFolder.LastIndexOf("\\");
-                if (Index == 0) Index = OldFolder.LastIndexOf("/");
+                if (Index == -1) Index = OldFolder.LastIndexOf("/");
 
                 // No separator left means the path cannot be trimmed further, so the listing
                 // restarts at the chosen drive.
                 if (Index == -1)
                 {
-                    OldFolder = Drive;
+                    OldFolder = Drive.Replace("💾 ", "");
                     Directories = Directory.GetDirectories(OldFolder).ToList();
                     if (Directories.Count == 0) Directories.Add("/");
                 }
@@ -145,11 +145,11 @@ internal static class FileSelector
             else if (Selection.Result == Models.SelectResult.Back)
             {
                 var Index = OldFolder.LastIndexOf("\\");
-                if (Index == 0) Index = OldFolder.LastIndexOf("/");
+                if (Index == -1) Index = OldFolder.LastIndexOf("/");
 
                 if (Index == -1)
                 {
-                    OldFolder = Drive;
+                    OldFolder = Drive.Replace("💾 ", "");
                     DirectoriesAndFiles = Directory.GetDirectories(OldFolder).ToList();
                     DirectoriesAndFiles.AddRange(Directory.GetFiles(OldFolder).Select(A => "📄 " + A));
                     if (DirectoriesAndFiles.Count == 0) DirectoriesAndFiles.Add("/");

@@ -110,7 +110,7 @@ namespace ZenlaLor
             Console.Write("> ");
             string Username = Console.ReadLine();
             Console.WriteLine("starting DepotDownloader...");
-            Process Dir = Process.Start(TempDirectory + "DepotDownloader.exe", new[] { "-app", "471710", "-depot", "471711", "-manifest", VersionManifest, "-username", Username ?? "", "-dir", DataPath + "\\" + VersionManifest });
+            Process Dir = Process.Start(TempDirectory + "DepotDownloader.exe", "-app 471710 -depot 471711 -manifest " + VersionManifest + " -username \"" + Username + "\" -dir \"" + DataPath + "\\" + VersionManifest + "\"");
             Dir.WaitForExit();
             Console.WriteLine("^ Was that a success? Press 'N' to try again, or 'Y' to continue");
             ConsoleKeyInfo Confirm = UiTools.InputBox();
@@ -227,7 +227,8 @@ namespace ZenlaLor
             Extracting = true;
             try
             {
-                ZipFile.ExtractToDirectory(File.OpenRead(DataPath + "\\Temp\\" + FileName), Destination, overwriteFiles: true);
+                using (ZipArchive Archive = ZipFile.OpenRead(DataPath + "\\Temp\\" + FileName))
+                    Archive.ExtractToDirectory(Destination, overwriteFiles: true);
             }
             catch(Exception)
             {

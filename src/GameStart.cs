@@ -85,11 +85,11 @@ namespace ZenlaLor
             if (!SelectedVersion.Local)
             {
                 if (!Directory.Exists(DataPath + "\\" + VersionManifest))
-                    DownloadOptions();
+                    Program.AskForAutoDownload();
 
                 string GameExeName = Config.GetString("GameExe");
                 if (!File.Exists(DataPath + "\\" + VersionManifest + "\\" + GameExeName))
-                    DownloadOptions();
+                    Program.AskForAutoDownload();
 
                 if (!Directory.Exists(DataPath + "\\" + VersionManifest + "\\" + "Mods") && !Directory.Exists(DataPath + "\\" + VersionManifest + "\\" + "BepInEx"))
                     PatchDownload();
@@ -103,7 +103,7 @@ namespace ZenlaLor
 
                 Process Game = Process.Start(new ProcessStartInfo(DataPath + "\\" + VersionManifest + "\\" + GameExeName, "+forcemode:" + GM)
                 {
-                    WorkingDirectory = DataPath + "\\" + VersionManifest + "\\",
+                    WorkingDirectory = DataPath + "\\" + VersionManifest,
                     UseShellExecute = true
                 });
 
@@ -137,7 +137,10 @@ namespace ZenlaLor
                     GM = Config.GetString("GameMode");
                 }
                 if (Config.GetBool("AskVersion"))
+                {
                     GameModeChoice();
+                    GM = Config.GetString("GameMode");
+                }
                 if (!string.IsNullOrEmpty(SelectedVersion.ServerEXE))
                     Process.Start(new ProcessStartInfo(SelectedVersion.ServerEXE, "")
                     {

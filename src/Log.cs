@@ -53,7 +53,7 @@ namespace ZenlaLor
         }
         public static void Crazy(string msg)
         {
-            if (Level > LogLevel.Error)
+            if (Level > LogLevel.Crazy)
                 return;
 
             Console.ForegroundColor = ConsoleColor.DarkRed;

@@ -116,12 +116,16 @@ namespace ZenlaLor
 
         public static async Task<T> Post<T>(string Url, string PostData)
         {
-            HttpRequestMessage Message = new HttpRequestMessage(HttpMethod.Post, ApiUrl + Url);
-
             MultipartFormDataContent Content = new MultipartFormDataContent();
 
             // The whole payload travels as one form field named "Content".
             Content.Add(new StringContent(PostData), "Content");
+            return await Post<T>(Url, Content);
+        }
+
+        public static async Task<T> Post<T>(string Url, MultipartFormDataContent Content)
+        {
+            HttpRequestMessage Message = new HttpRequestMessage(HttpMethod.Post, ApiUrl + Url);
             Message.Content = Content;
 
             if (!string.IsNullOrEmpty(Config.GetString("EQCommunityLoginIdentifier")))

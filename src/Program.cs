@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
-using ZenlaLor.Windows;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -10,7 +9,6 @@ using System.IO.Compression;
 using System.Text.Json;
 using System.Windows.Forms;
 using ZenlaLor.Models;
-using static ZenlaLor.Models.Types;
 
 namespace ZenlaLor;
 
@@ -22,7 +20,7 @@ class Program
     {
         Statics.LogNetworkError = false;
 
-        Networking.ApiUrl = "https://download.launcher.example/";
+        Networking.ApiUrl ??= "https://download.launcher.example/";
 
         Config.Setup();
         if (Config.GetBool("LightMode"))
@@ -31,7 +29,7 @@ class Program
             Console.BackgroundColor = ConsoleColor.Black;
 
         Console.ForegroundColor = ConsoleColor.Red; //for the banner
-        Console.OutputEncoding = Encoding.Unicode;
+        Console.OutputEncoding = Encoding.UTF8;
         Console.CursorVisible = false;
         Console.Title = "EpicQuest Launcher!";
         bool startQuick = false;
@@ -302,7 +300,7 @@ class Program
 
             //get Split Testing Controls
             var currentGroup = SplitTesting.GetGroup("MainMenu").Result;
-            if (currentGroup.Type == SplitTestType.Control)
+            if (currentGroup.Type == GroupType.NotFound)
                 OldControls(ActiveGameVersionFriendlyName);
             else if (currentGroup.Name == "NewControls")
                 NewControls();
@@ -483,7 +481,7 @@ class Program
         }
     }
 
-    static void AskForAutoDownload()
+    internal static void AskForAutoDownload()
     {
         Console.Clear();
         UiTools.WriteTitle();

@@ -30,6 +30,10 @@ namespace ZenlaLor
 
 		public static void Settings()
         {
+			// Under Mono a Windows Forms dialog (PathChoice, LocalBuild) leaves its synchronization
+			// context on this thread, and each .Result below would then wait on this thread forever.
+			if (SynchronizationContext.Current is WindowsFormsSynchronizationContext)
+				WindowsFormsSynchronizationContext.Uninstall();
             Console.Clear();
 			UiTools.WriteTitle();
 			Console.WriteLine("[SETTINGS]");

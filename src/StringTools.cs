@@ -154,7 +154,7 @@ $$ |  $$ |$$ |      $$ |$$   ____|$$ |  $$ |$$ |$$\$$  __$$ |$$ |$$\ $$ |$$ |  $
                     }
                     // Replaces case-insensitively with stars of the same length, so the string
                     // length is kept.
-                    FilteredInput = FilteredInput.Replace(word, Stars, StringComparison.InvariantCultureIgnoreCase);
+                    FilteredInput = Regex.Replace(FilteredInput, Regex.Escape(word), Stars, RegexOptions.IgnoreCase);
                 }
             }
             return FilteredInput;

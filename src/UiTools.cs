@@ -180,5 +180,92 @@ namespace ZenlaLor
             }
             return key;
         }
+
+        /// <summary>
+        /// The title, then the subtitle on its own line.
+        /// </summary>
+        public static void WriteTitle(string Subtitle)
+        {
+            WriteTitle();
+            StringTools.WriteEmojiLine(Subtitle);
+        }
+
+        /// <summary>
+        /// Shows the message boxed and waits for one key. Clears nothing; callers write their
+        /// title first.
+        /// </summary>
+        public static void Popup(string Message)
+        {
+            EQCommunity.WriteContent(Message);
+            InputBox();
+        }
+
+        public static void FailureSound()
+        {
+            Console.Beep();
+        }
+
+        public static Models.Selection SelectionChoice(List<string> Choices, string Subtitle, string Title = null)
+        {
+            return ColoredSelectionChoice(Choices.Select(A => new Models.ColoredChoice { Choice = A, Color = Statics.ForegroundColor }).ToList(), Subtitle, Title);
+        }
+
+        /// <summary>
+        /// A menu of Choices, each drawn in its own colour. Up and down move the highlight; Enter
+        /// gives Success, the right arrow Next and the left arrow Back, with the highlighted entry
+        /// (null when there is none) as Content.
+        /// </summary>
+        public static Models.Selection ColoredSelectionChoice(List<Models.ColoredChoice> Choices, string Subtitle, string Title = null)
+        {
+            var Highlighted = 0;
+            while (true)
+            {
+                Console.Clear();
+                if (Title == null) WriteTitle(); else WriteTitle(Title);
+                StringTools.WriteEmojiLine(Subtitle + " [use ↑ and ↓ to move, ⏎ to choose]");
+                Console.WriteLine();
+                for (int I = 0; I < Choices.Count; I++)
+                {
+                    Console.ForegroundColor = Choices[I].Color;
+                    StringTools.WriteEmojiLine((I == Highlighted ? "> " : "  ") + Choices[I].Choice);
+                }
+                Console.ForegroundColor = Statics.ForegroundColor;
+
+                var Key = Console.ReadKey(true).Key;
+                if (Key == ConsoleKey.UpArrow && Highlighted > 0) Highlighted--;
+                if (Key == ConsoleKey.DownArrow && Highlighted < Choices.Count - 1) Highlighted++;
+
+                var Result = Key switch
+                {
+                    ConsoleKey.Enter => Models.SelectResult.Success,
+                    ConsoleKey.RightArrow => Models.SelectResult.Next,
+                    ConsoleKey.LeftArrow => Models.SelectResult.Back,
+                    _ => (Models.SelectResult?)null
+                };
+                if (Result != null)
+                    return new Models.Selection { Content = Choices.Count == 0 ? null : Choices[Highlighted].Choice, Result = Result.Value };
+            }
+        }
+
+        /// <summary>
+        /// A divider, the message and a divider in the alert colour, then the colour set before.
+        /// </summary>
+        public static void ShowBanner(string Message)
+        {
+            var OldColor = Console.ForegroundColor;
+            Console.ForegroundColor = Statics.AlertColor;
+            InfoBanner(Message);
+            Console.ForegroundColor = OldColor;
+        }
+
+        /// <summary>
+        /// A divider, the message and a divider in the current colours.
+        /// </summary>
+        public static void InfoBanner(string Message)
+        {
+            EQCommunity.WriteDivider();
+            Console.WriteLine(Message);
+            EQCommunity.WriteDivider();
+        }
     }
 }

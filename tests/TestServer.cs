@@ -1,0 +1,68 @@
+using System.Collections.Specialized;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+
+// Config, Networking and SplitTesting keep their state in statics, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ZenlaLor.Tests;
+
+/// <summary>
+/// A one-test HTTP server on 127.0.0.1 that the launcher's Networking is pointed at. Respond
+/// answers each request (204 unless a test says otherwise); Requests records what came in.
+/// </summary>
+sealed class TestServer : IDisposable
+{
+    readonly HttpListener Listener = new HttpListener();
+    public readonly List<(string Path, NameValueCollection Headers, string Body)> Requests = new();
+    public Func<string, (int Status, string Body)> Respond = Path => (204, "");
+    public readonly string Url;
+
+    public TestServer()
+    {
+        var Free = new TcpListener(IPAddress.Loopback, 0);
+        Free.Start();
+        Url = "http://127.0.0.1:" + ((IPEndPoint)Free.LocalEndpoint).Port + "/";
+        Free.Stop();
+        Listener.Prefixes.Add(Url);
+        Listener.Start();
+        Task.Run(Serve);
+        Networking.ApiUrl = Url;
+    }
+
+    async Task Serve()
+    {
+        while (Listener.IsListening)
+        {
+            HttpListenerContext Context;
+            try { Context = await Listener.GetContextAsync(); } catch { return; }
+            var Path = Context.Request.Url.PathAndQuery.Substring(1);
+            using (var Reader = new StreamReader(Context.Request.InputStream))
+                lock (Requests) Requests.Add((Path, Context.Request.Headers, Reader.ReadToEnd()));
+            var (Status, Body) = Respond(Path);
+            Context.Response.StatusCode = Status;
+            // Latin-1 carries each char of Body as one byte, so a test can serve a zip as well.
+            var Bytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(Body);
+            if (Status != 204)
+                Context.Response.OutputStream.Write(Bytes, 0, Bytes.Length);
+            Context.Response.Close();
+        }
+    }
+
+    public void Dispose() => Listener.Close();
+}
+
+/// <summary>
+/// Each test starts from an empty settings file in the temporary HOME that test.sh sets.
+/// </summary>
+public abstract class LauncherTest
+{
+    protected LauncherTest()
+    {
+        Config.Setup();
+        Config.Clear();
+        // A stored logo colour keeps UiTools.WriteTitle from asking the split tests for one.
+        Config.SetString("CurrentColor", "Blue");
+    }
+}
