@@ -167,8 +167,6 @@ IResult Send(CommunityProfile From, string To, string Content, string FromPost =
 {
     if (From == null)
         return Fail("You're not logged in!");
-    if (From.IsWriteBanned)
-        return Fail("You are banned from writing!");
     var New = new CommunityMessage
     {
         MessageId = NewId(), From = From.ProfileId, To = To, FromPost = FromPost, FromMessage = FromMessage,
