@@ -9,7 +9,9 @@ RUNNER="$PACKAGES/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 TEST_HOME=$(mktemp -d)
 trap 'rm -rf "$TEST_HOME"' EXIT
 set +e
-env -u XDG_CONFIG_HOME HOME="$TEST_HOME" MONO_IOMAP=all mono "$RUNNER" tests/bin/Release/net48/EpicQuest.Tests.dll -noshadow 2>&1 | tee "$TEST_HOME/out"
+# Boxed text needs a console width, so the tests run on an 80-column terminal of their own.
+export HOME="$TEST_HOME" MONO_IOMAP=all RUNNER
+env -u XDG_CONFIG_HOME script -qec 'stty cols 80 rows 24; mono "$RUNNER" tests/bin/Release/net48/EpicQuest.Tests.dll -noshadow' /dev/null </dev/null 2>&1 | tee "$TEST_HOME/out"
 set -e
 SUMMARY=$(grep -E 'Total: [0-9]+' "$TEST_HOME/out" | tail -1)
 TOTAL=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$SUMMARY")

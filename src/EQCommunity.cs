@@ -1598,16 +1598,13 @@ public static class EQCommunity
             else if (S <= Console.WindowWidth - 7)
             {
                 // Add the character to the body.
-                Console.Write(Bio[S2]);
+                Console.Write(Bio[S2++]);
             }
             // Check if s == maxwidth-4, make a new line, write start of line and start padding.
             if (S == Console.WindowWidth - 4)
             {
                 S = 0;
             }
-
-            S2++;
-
         }
         // If it gets here, write the rest of the line.
         for (var i = Console.CursorLeft+1; i < Console.WindowWidth; i++)
@@ -1683,16 +1680,13 @@ public static class EQCommunity
             else if (S <= Console.WindowWidth - 7)
             {
                 // Add the character to the body.
-                Console.Write(Content[S2]);
+                Console.Write(Content[S2++]);
             }
             // Check if s == maxwidth-4, make a new line, write start of line and start padding.
             if (S == Console.WindowWidth - 4)
             {
                 S = 0;
             }
-
-            S2++;
-
         }
         // If it gets here, write the rest of the line.
         for (var i = Console.CursorLeft+1; i < Console.WindowWidth; i++)
@@ -2625,16 +2619,13 @@ public static class EQCommunity
             else if (S <= Console.WindowWidth - 7)
             {
                 // Add the character to the body.
-                Console.Write(P.Content[S2]);
+                Console.Write(P.Content[S2++]);
             }
             // Check if s == maxwidth-4, make a new line, write start of line and start padding.
             if (S == Console.WindowWidth - 4)
             {
                 S = 0;
             }
-
-            S2++;
-
         }
         // If it gets here, write the rest of the line.
         for (var i = Console.CursorLeft+1; i < Console.WindowWidth; i++)

@@ -23,11 +23,11 @@ internal static class FileSelector
         var Chosen = false;
         while (!Chosen)
         {
-            // Entries are refreshed lists of bare paths each pass, so the folder marker is added
-            // once per listing; it is stripped again after selection.
+            // A pass that keeps the listing sees entries already marked, so any old folder marker is
+            // dropped before it is added; it is stripped again after selection.
             for (int I = 0; I < Directories.Count; I++)
             {
-                Directories[I] = "📂 " + Directories[I];
+                Directories[I] = "📂 " + Directories[I].Replace("📂 ", "");
             }
             var Selection = UiTools.SelectionChoice(Directories, "Choose a folder [use ← and → to go in or out of a folder] and", "💾 " + OldFolder);
             // An empty selection is mapped to "/", the same placeholder used for empty folders, so
@@ -117,7 +117,7 @@ internal static class FileSelector
         {
             for (int I = 0; I < DirectoriesAndFiles.Count; I++)
             {
-                DirectoriesAndFiles[I] = "📂 " + DirectoriesAndFiles[I];
+                DirectoriesAndFiles[I] = "📂 " + DirectoriesAndFiles[I].Replace("📂 ", "");
             }
             var Selection = UiTools.SelectionChoice(DirectoriesAndFiles, Subtitle + " [use ← and → to go in or out of a folder] and", "💾 " + OldFolder);
             // An empty selection becomes "/" so the string handling below never sees null.

@@ -316,9 +316,8 @@ internal static class Themes
             return;
         }
 
-        // The id is the third " | " field, so a theme name or username containing " | " shifts the
-        // fields.
-        PreviewTheme(Selected.Split(" | ")[2]);
+        // The id is the last " | " field, even when a theme name or username contains " | ".
+        PreviewTheme(Selected.Split(" | ")[^1]);
     }
     private static void PreviewTheme(string ThemeId)
     {

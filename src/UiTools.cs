@@ -187,6 +187,7 @@ namespace ZenlaLor
         public static void WriteTitle(string Subtitle)
         {
             WriteTitle();
+            Console.ForegroundColor = Statics.ForegroundColor;
             StringTools.WriteEmojiLine(Subtitle);
         }
 

@@ -25,4 +25,28 @@ public class CommunityTests : LauncherTest
         Assert.Equal("p7", Profile.ProfileId);
         Assert.Equal("fox", Profile.Username);
     }
+
+    [Fact]
+    public void BoxedTextWrapsWholeAt72CharactersARow()
+    {
+        // ./test.sh runs the tests on an 80-column terminal; without one the box has no width.
+        Assert.Equal(80, Console.WindowWidth);
+        var Text = string.Concat(Enumerable.Range(0, 75).Select(A => "w" + A.ToString("000")));
+        var Out = new StringWriter();
+        var Before = Console.Out;
+        Console.SetOut(Out);
+        try
+        {
+            EQCommunity.WriteContent(Text);
+        }
+        finally
+        {
+            Console.SetOut(Before);
+        }
+
+        // The rows follow each other on the line below the top border and the empty line; the
+        // terminal wraps them.
+        var Rows = Out.ToString().Split('\n')[2].Substring(4).TrimEnd('│', ' ').Split(new[] { "   ││   " }, StringSplitOptions.None);
+        Assert.Equal(Enumerable.Range(0, 5).Select(A => Text.Substring(A * 72, Math.Min(72, Text.Length - A * 72))), Rows);
+    }
 }

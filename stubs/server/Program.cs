@@ -33,7 +33,8 @@ App.Use(async (Context, Next) =>
 string NewId() => Guid.NewGuid().ToString("N");
 IResult Found(object Item) => Item == null ? Results.NoContent() : Results.Ok(Item);
 IResult Done<T>(T Item) => Results.Ok(new CommunitySuccessResponse<T> { Success = true, Item = Item });
-IResult Fail(string Error) => Results.Ok(new CommunitySuccessResponse<object> { Success = false, Error = Error });
+// A refusal leaves Item out, so a reader of any Item type gets its default and shows Error.
+IResult Fail(string Error) => Results.Ok(new { Success = false, Error });
 CommunityProfile Profile(string Id) => Profiles.FirstOrDefault(A => A.ProfileId == Id);
 CommunityPost Post(string Id) => Posts.FirstOrDefault(A => A.CommunityPostId == Id);
 CommunityMessage Message(string Id) => Messages.FirstOrDefault(A => A.MessageId == Id);
