@@ -32,21 +32,11 @@ public class CommunityTests : LauncherTest
         // ./test.sh runs the tests on an 80-column terminal; without one the box has no width.
         Assert.Equal(80, Console.WindowWidth);
         var Text = string.Concat(Enumerable.Range(0, 75).Select(A => "w" + A.ToString("000")));
-        var Out = new StringWriter();
-        var Before = Console.Out;
-        Console.SetOut(Out);
-        try
-        {
-            EQCommunity.WriteContent(Text);
-        }
-        finally
-        {
-            Console.SetOut(Before);
-        }
+        var Out = ConsoleOutput.Of(() => EQCommunity.WriteContent(Text));
 
         // The rows follow each other on the line below the top border and the empty line; the
         // terminal wraps them.
-        var Rows = Out.ToString().Split('\n')[2].Substring(4).TrimEnd('│', ' ').Split(new[] { "   ││   " }, StringSplitOptions.None);
+        var Rows = Out.Split('\n')[2].Substring(4).TrimEnd('│', ' ').Split(new[] { "   ││   " }, StringSplitOptions.None);
         Assert.Equal(Enumerable.Range(0, 5).Select(A => Text.Substring(A * 72, Math.Min(72, Text.Length - A * 72))), Rows);
     }
 }

@@ -5,10 +5,7 @@ public class LogTests
     [Fact]
     public void EachMessageShowsOnlyFromItsLevelUp()
     {
-        var Out = new StringWriter();
-        var Before = Console.Out;
-        Console.SetOut(Out);
-        try
+        var Out = ConsoleOutput.Of(() =>
         {
             Log.Level = LogLevel.Crazy;
             Log.Error("quiet");
@@ -16,15 +13,11 @@ public class LogTests
             Log.Level = LogLevel.Warn;
             Log.Info("hidden");
             Log.Warn("shown");
-        }
-        finally
-        {
-            Console.SetOut(Before);
-        }
+        });
 
-        Assert.DoesNotContain("quiet", Out.ToString());
-        Assert.Contains("│ loud", Out.ToString());
-        Assert.DoesNotContain("hidden", Out.ToString());
-        Assert.Contains("│ shown", Out.ToString());
+        Assert.DoesNotContain("quiet", Out);
+        Assert.Contains("│ loud", Out);
+        Assert.DoesNotContain("hidden", Out);
+        Assert.Contains("│ shown", Out);
     }
 }

@@ -66,3 +66,25 @@ public abstract class LauncherTest
         Config.SetString("CurrentColor", "Blue");
     }
 }
+
+static class ConsoleOutput
+{
+    /// <summary>
+    /// What Run writes to the console.
+    /// </summary>
+    public static string Of(Action Run)
+    {
+        var Out = new StringWriter();
+        var Before = Console.Out;
+        Console.SetOut(Out);
+        try
+        {
+            Run();
+        }
+        finally
+        {
+            Console.SetOut(Before);
+        }
+        return Out.ToString();
+    }
+}
