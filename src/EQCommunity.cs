@@ -2375,7 +2375,7 @@ public static class EQCommunity
         Console.WriteLine("Creating your account...");
         try
         {
-            var result = Networking.Get<CommunitySuccessResponse<CommunityLogin>>("api/community/register/" + name).Result;
+            var result = Networking.Get<CommunitySuccessResponse<CommunityLogin>>("api/community/register/" + Uri.EscapeDataString(name ?? "")).Result;
             Console.Clear();
             if (result.Success)
             {

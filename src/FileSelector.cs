@@ -82,8 +82,9 @@ internal static class FileSelector
             }
             else
             {
-                // Confirming returns the highlighted entry itself, not the folder being browsed.
-                OldFolder = Selection.Content;
+                // Confirming returns the highlighted entry itself, or the folder being browsed when
+                // only the "/" placeholder is there.
+                if (Selection.Content != "/") OldFolder = Selection.Content;
                 Chosen = true;
                 continue;
             }

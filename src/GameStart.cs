@@ -92,7 +92,11 @@ namespace ZenlaLor
                     Program.AskForAutoDownload();
 
                 if (!Directory.Exists(DataPath + "\\" + VersionManifest + "\\" + "Mods") && !Directory.Exists(DataPath + "\\" + VersionManifest + "\\" + "BepInEx"))
+                {
+                    // PatchDownload starts the patched build itself.
                     PatchDownload();
+                    return;
+                }
                 string GM = Config.GetString("GameMode");
                 if (string.IsNullOrEmpty(GM))
                 {

@@ -43,7 +43,7 @@ class Program
         {
             if (args[i] == "--LogNetworkError")
                 Statics.LogNetworkError = true;
-            if (args[i] == "--Server")
+            if (args[i] == "--Server" && i + 1 < args.Length)
                 Networking.ApiUrl = args[i + 1];
             if (args[i] == "--NoTLS")
                 doTls = false;
@@ -95,7 +95,7 @@ class Program
                     break;
                 default:
                     Main(args);
-                    break;
+                    return;
             }
         }
 
@@ -136,7 +136,11 @@ class Program
 
             var key = UiTools.InputBox();
             if (key.Key == ConsoleKey.I)
+            {
                 Networking.ApiUrl = Networking.ApiUrl.Replace("https://", "http://");
+                // A --Server argument is read again by the retry.
+                args = Array.ConvertAll(args, A => A.Replace("https://", "http://"));
+            }
 
             Main(args);
 
@@ -197,6 +201,7 @@ class Program
                 {
                     Main(args);
                 }
+                return;
             }
         }
         catch
@@ -252,6 +257,7 @@ class Program
             catch
             {
                 Console.WriteLine("[Couldn't get Player Count for the selected build!]");
+                playerCount = "[NOT AVAILABLE]";
             }
 
             Console.Clear();
@@ -281,7 +287,7 @@ class Program
 
             for (int i = 0; i < args.Length; i++)
             {
-                if (args[i] == "--GameMode")
+                if (args[i] == "--GameMode" && i + 1 < args.Length)
                 {
                     Config.SetString("GameMode", args[i + 1]);
                 }
@@ -514,7 +520,7 @@ class Program
     {
         Console.Clear();
         var ActiveGameVersion = Config.GetString("GameVersion");
-        var datapath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\EpicQuest\\";
+        var datapath = Config.GetString("DataPath") + "\\";
         Console.WriteLine("What's your steam username?");
         string username = Console.ReadLine();
         Console.Clear();

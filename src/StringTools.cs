@@ -116,7 +116,7 @@ $$ |  $$ |$$ |      $$ |$$   ____|$$ |  $$ |$$ |$$\$$  __$$ |$$ |$$\ $$ |$$ |  $
         /// </summary>
         public static string GetNumEnd(string numString)
         {
-            if (int.Parse(numString) > 9 && int.Parse(numString) < 21)
+            if (int.Parse(numString) % 100 > 9 && int.Parse(numString) % 100 < 21)
             {
                 return "th";
             }

@@ -365,6 +365,7 @@ internal static class Themes
             if (string.IsNullOrEmpty(Theme.ThemeId))
             {
                 UiTools.Popup("Invalid theme.");
+                LoadTheme(Config.GetString("CurrentTheme"));
                 FindThemes();
                 return;
             }

@@ -172,6 +172,7 @@ namespace ZenlaLor
             var key = Console.ReadKey();
             // Moves below the box so later output does not overwrite it.
             Console.CursorTop++;
+            Console.WriteLine();
             if (Config.GetBool("InputDelay"))
             {
                 // When the InputDelay setting is on, waits 250 ms after the key press before

@@ -1,4 +1,5 @@
 using System.Collections.Specialized;
+using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -86,5 +87,59 @@ static class ConsoleOutput
             Console.SetOut(Before);
         }
         return Out.ToString();
+    }
+}
+
+/// <summary>
+/// The launcher as its users start it: its own process on an 80 by 50 terminal of its own (script),
+/// taking the keys a test presses. It shares the tests' HOME, so it reads the settings a test stores.
+/// </summary>
+sealed class LauncherRun : IDisposable
+{
+    readonly Process Script;
+    readonly StringBuilder Screen = new();
+
+    public LauncherRun(params string[] Args)
+    {
+        var Command = "stty cols 80 rows 50; exec mono " + typeof(Program).Assembly.Location + " " + string.Join(" ", Args);
+        Script = Process.Start(new ProcessStartInfo("script", "-qec '" + Command + "' /dev/null")
+        {
+            UseShellExecute = false,
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true
+        });
+        Task.Run(() =>
+        {
+            int Char;
+            while ((Char = Script.StandardOutput.Read()) != -1)
+                lock (Screen) Screen.Append((char)Char);
+        });
+    }
+
+    /// <summary>
+    /// Presses Key once the launcher has written Text the given number of times (waiting up to 10 s).
+    /// </summary>
+    public void Press(char Key, string Text, int Times = 1)
+    {
+        for (var I = 0; I < 100 && Written(Text) < Times; I++)
+            Thread.Sleep(100);
+        Assert.True(Written(Text) >= Times, "The launcher did not write \"" + Text + "\" " + Times + " time(s).");
+        Script.StandardInput.Write(Key);
+        Script.StandardInput.Flush();
+    }
+
+    int Written(string Text)
+    {
+        lock (Screen) return Screen.ToString().Split(new[] { Text }, StringSplitOptions.None).Length - 1;
+    }
+
+    /// <summary>
+    /// Whether the launcher ends within 10 s.
+    /// </summary>
+    public bool Ends() => Script.WaitForExit(10000);
+
+    public void Dispose()
+    {
+        if (!Script.HasExited) Script.Kill();
     }
 }
