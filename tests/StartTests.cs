@@ -1,8 +1,8 @@
 namespace ZenlaLor.Tests;
 
 /// <summary>
-/// The launcher's start, through LauncherRun. Where the server blocks the startup, the launcher
-/// ends at that screen once each earlier screen has handed on once.
+/// The launcher's start, through LauncherRun. Each test leads it to a step that ends it (a blocked
+/// startup, or a started build), which ends it only when each earlier screen handed on once.
 /// </summary>
 public class StartTests : LauncherTest
 {
