@@ -20,7 +20,7 @@ public static class EQCommunity
     /// Server configuration fetched on each visit to the home screen. CreatePost reads AllowPosting
     /// from it, so the home screen has to run before CreatePost.
     /// </summary>
-    private static CommunityConfig Co;
+    private static CommunityConfig Configuration;
 
     // First time setup logic =>
     public static async void ShowCommunityHome()
@@ -49,8 +49,8 @@ public static class EQCommunity
         try
         {
             // Config must be loaded before the AllowEntry check further down and before any screen
-            // reads Co.
-            Co = Networking.Get<CommunityConfig>("api/community/config", true).Result;
+            // reads Configuration.
+            Configuration = Networking.Get<CommunityConfig>("api/community/config", true).Result;
         }
         catch
         {
@@ -135,7 +135,7 @@ public static class EQCommunity
 
         // AllowEntry is checked after login and the notification request, so a closed community
         // still costs those calls but shows nothing else.
-        if (!Co.AllowEntry)
+        if (!Configuration.AllowEntry)
         {
             Console.Clear();
             Console.WriteLine("EpicQuest Community - CLOSED");
@@ -147,11 +147,11 @@ public static class EQCommunity
         }
 
         // The banner is only drawn when the server sends a non-empty message.
-        if (!string.IsNullOrEmpty(Co.CurrentBannerAlert))
+        if (!string.IsNullOrEmpty(Configuration.CurrentBannerAlert))
         {
             // Write an alert
             UiTools.WriteAlert(GetDivider());
-            UiTools.WriteAlert(Co.CurrentBannerAlert);
+            UiTools.WriteAlert(Configuration.CurrentBannerAlert);
             UiTools.WriteAlert(GetDivider());
             Console.ForegroundColor = ConsoleColor.Magenta;
         }
@@ -916,7 +916,7 @@ public static class EQCommunity
                 SearchPosts();
                 break;
             case 'p':
-                SearchPr();
+                SearchPlayers();
                 break;
             default:
                 ShowSearch();
@@ -927,7 +927,7 @@ public static class EQCommunity
     /// <summary>
     /// Reads one line of profile search text and starts at the first page.
     /// </summary>
-    private static void SearchPr()
+    private static void SearchPlayers()
     {
         Console.Clear();
         Console.WriteLine("EpicQuest Community Profile - search");
@@ -1769,7 +1769,7 @@ public static class EQCommunity
     /// </summary>
     private static async void CreatePost()
     {
-        if (!Co.AllowPosting)
+        if (!Configuration.AllowPosting)
         {
             FailWithError("Posting to the community is currently disabled!");
             return;
@@ -2166,15 +2166,15 @@ public static class EQCommunity
         {
             Console.Clear();
             Console.WriteLine("are you sure you want to do this?");
-            var And = "Ban";
+            var Verb = "Ban";
             if (!Banned)
             {
-                And = "UnBan";
+                Verb = "UnBan";
             }
             WriteControls(new Dictionary<string, string>
             {
-                {"Y", "Yes, " +And+ " them! ❌ "},
-                {"N", "NO, don't " +And+ " them! ❌ "}
+                {"Y", "Yes, " +Verb+ " them! ❌ "},
+                {"N", "NO, don't " +Verb+ " them! ❌ "}
             });
             if (UiTools.InputBox().KeyChar != 'y')
             {
@@ -2193,7 +2193,7 @@ public static class EQCommunity
                 {
                     Console.Clear();
                     // "Ban" or "UnBan" followed by "ned" gives "Banned" or "UnBanned".
-                    Console.WriteLine(And+"ned Successfully! press any key to return");
+                    Console.WriteLine(Verb+"ned Successfully! press any key to return");
                     UiTools.InputBox();
                     ShowCommunityHome();
                     return;
@@ -2298,12 +2298,12 @@ public static class EQCommunity
     /// Error screen. Y restarts at the home screen, which reloads config and the login. N leaves
     /// the community. Any other key redraws this screen with the same message.
     /// </summary>
-    private static void FailWithError(string M)
+    private static void FailWithError(string Message)
     {
         Console.Clear();
         Console.WriteLine("EpicQuest Community - FATAL ERROR");
         Console.WriteLine();
-        Console.WriteLine("There was an error in EQ Community: "+M);
+        Console.WriteLine("There was an error in EQ Community: "+Message);
         WriteControls(new Dictionary<string, string>
         {
             {"Y", "Try again 🔁 "},
@@ -2319,7 +2319,7 @@ public static class EQCommunity
                 ShowCommunityHome();
                 break;
             default:
-                FailWithError(M);
+                FailWithError(Message);
                 break;
         }
     }
@@ -2418,10 +2418,10 @@ public static class EQCommunity
     public static void WriteControls(Dictionary<string, string> Controls)
     {
         WriteDivider();
-        var eqq = 0;
+        var Written = 0;
         foreach (var Control in Controls)
         {
-            eqq++;
+            Written++;
             // The +4 allows for the box edges and padding around the key. If it does not fit, the
             // cursor moves down 3 rows, one full box height, to column 0.
             if (Console.CursorLeft + Control.Key.Length + Control.Value.Length + 4 > Console.WindowWidth)
@@ -2435,7 +2435,7 @@ public static class EQCommunity
             Console.CursorTop-=2;
             // The last control never starts a new row, so the closing divider does not leave an
             // empty row of boxes.
-            if (Console.CursorLeft + Control.Key.Length + Control.Value.Length + 4 > Console.WindowWidth && eqq != Controls.Count)
+            if (Console.CursorLeft + Control.Key.Length + Control.Value.Length + 4 > Console.WindowWidth && Written != Controls.Count)
             {
                 Console.CursorTop += 3;
                 Console.CursorLeft = 0;
@@ -2539,9 +2539,9 @@ public static class EQCommunity
         Console.Write(Key);
         Console.CursorLeft += 2;
         StringTools.WriteEmoji("- "+Desc);
-        var o = Console.CursorLeft;
+        var Column = Console.CursorLeft;
         Console.CursorTop++;
-        return o;
+        return Column;
     }
 
     public static void WriteDivider()
@@ -2644,42 +2644,42 @@ public static class EQCommunity
         EndBorder += "╯";
         Console.WriteLine(EndBorder);
         // Likes and comments count
-        var P2 = " Likes";
+        var LikeLabel = " Likes";
         // Only a count of exactly 1 uses the singular label, so 0 shows "0 Likes".
         if (P.LikeCount == 1)
         {
-            P2 = " Like";
+            LikeLabel = " Like";
         }
 
         // CommentCount returns 0 on any failure, so a failed count does not stop the post from
         // being drawn.
-        var ZooZooZoo = CommentCount(P.CommunityPostId);
-        var ZooZooZ = " Comments";
-        if (ZooZooZoo == 1)
+        var Comments = CommentCount(P.CommunityPostId);
+        var CommentLabel = " Comments";
+        if (Comments == 1)
         {
-            ZooZooZ = " Comment";
+            CommentLabel = " Comment";
         }
 
-        var PcEoW = GetProfile(P.CreatorId).Result;
-        Console.Write("@"+PcEoW.Username+" "+PcEoW.Emoji);
-        if (PcEoW.IsAdmin)
+        var Creator = GetProfile(P.CreatorId).Result;
+        Console.Write("@"+Creator.Username+" "+Creator.Emoji);
+        if (Creator.IsAdmin)
         {
             Console.ForegroundColor = ConsoleColor.Red;
             Console.Write(" [ADMIN] ");
             Console.ForegroundColor = ConsoleColor.Magenta;
         }
-        if (PcEoW.IsModerator)
+        if (Creator.IsModerator)
         {
             Console.ForegroundColor = ConsoleColor.Cyan;
             Console.Write(" [MODERATOR] ");
             Console.ForegroundColor = ConsoleColor.Magenta;
         }
-        if (PcEoW.IsWriteBanned)
+        if (Creator.IsWriteBanned)
         {
             UiTools.WriteAlertS(" [⚠️ user is banned ⚠️] ");
             Console.ForegroundColor = ConsoleColor.Magenta;
         }
-        Console.Write("| "+ P.LikeCount+P2+" | "+ZooZooZoo+ZooZooZ+" | "+P.PostDate);
+        Console.Write("| "+ P.LikeCount+LikeLabel+" | "+Comments+CommentLabel+" | "+P.PostDate);
         Console.WriteLine();
     }
 
