@@ -327,10 +327,10 @@ public static class EQCommunity
         Console.WriteLine();
         try
         {
-            var Invis = false;
+            var EmptyPage = false;
             var Results = Networking.Get<List<CommunityMessage>>("api/community/notifications/me?Skip="+Skip+"&Take=2").Result;
             // An empty page gets one local placeholder with id "none" so the list and key handling
-            // still have an item to work with. Invis records that the page is really empty, so the
+            // still have an item to work with. EmptyPage records that the page is really empty, so the
             // next-page key does not advance past the end.
             if (Results.Count == 0)
             {
@@ -345,14 +345,14 @@ public static class EQCommunity
                     To = LocalSelf,
                     Content = "There's no messages on this page!"
                 });
-                Invis = true;
+                EmptyPage = true;
             }
-            // o alternates between two shades so neighbouring messages can be told apart.
-            var o = false;
+            // Dark alternates between two shades so neighbouring messages can be told apart.
+            var Dark = false;
             var i = 0;
             foreach (var Message in Results)
             {
-                if (!o)
+                if (!Dark)
                 {
                     Console.ForegroundColor = ConsoleColor.Magenta;
                 }
@@ -363,7 +363,7 @@ public static class EQCommunity
                 i++;
                 Console.WriteLine("#"+i);
                 AddMessage(Message);
-                o = !o;
+                Dark = !Dark;
             }
             // The blank lines force the console to scroll now. That way the controls block, which
             // moves the cursor up and down, has room below the cursor, and the cursor is then
@@ -385,13 +385,13 @@ public static class EQCommunity
                 {"→", "next page"}
             });
             Console.WriteLine("You can press a corresponding key to a message to view it");
-            var nnn = UiTools.InputBox();
-            if (nnn.KeyChar == 'b')
+            var Choice = UiTools.InputBox();
+            if (Choice.KeyChar == 'b')
             {
                 ShowCommunityHome();
                 return;
             }
-            if (nnn.Key == ConsoleKey.LeftArrow)
+            if (Choice.Key == ConsoleKey.LeftArrow)
             {
                 // Clamps at zero, so from Skip 1 or 2 the previous page is the first page, never a
                 // negative skip.
@@ -405,9 +405,9 @@ public static class EQCommunity
                 }
             }
 
-            if (nnn.Key == ConsoleKey.RightArrow)
+            if (Choice.Key == ConsoleKey.RightArrow)
             {
-                if (Invis)
+                if (EmptyPage)
                 {
                     ShowMessages(Skip);
                 }
@@ -421,7 +421,7 @@ public static class EQCommunity
                 // Digit keys pick a message by its shown number, so '1' opens Results[0]. A
                 // non-digit or a number with no message behind it throws, and the catch redraws
                 // this page.
-                ShowMessage(Results[int.Parse(nnn.KeyChar+"")-1].MessageId);
+                ShowMessage(Results[int.Parse(Choice.KeyChar+"")-1].MessageId);
                 return;
             }
             catch
@@ -448,7 +448,7 @@ public static class EQCommunity
         Console.WriteLine();
         try
         {
-            var Invis = false;
+            var EmptyPage = false;
             var Results = Networking.Get<List<CommunityMessage>>("api/community/comments/post/"+PostId+"?skip="+Skip+"&take=2").Result;
             if (Results.Count == 0)
             {
@@ -463,13 +463,13 @@ public static class EQCommunity
                     To = LocalSelf,
                     Content = "There's no comments on this page!"
                 });
-                Invis = true;
+                EmptyPage = true;
             }
-            var o = false;
+            var Dark = false;
             var i = 0;
             foreach (var Message in Results)
             {
-                if (!o)
+                if (!Dark)
                 {
                     Console.ForegroundColor = ConsoleColor.Magenta;
                 }
@@ -480,7 +480,7 @@ public static class EQCommunity
                 i++;
                 Console.WriteLine("#"+i);
                 AddMessage(Message);
-                o = !o;
+                Dark = !Dark;
             }
             Console.WriteLine();
             Console.ForegroundColor = ConsoleColor.Magenta;
@@ -499,13 +499,13 @@ public static class EQCommunity
                 {"→", "next page"}
             });
             Console.WriteLine("You can press a key corresponding to a comment to view it");
-            var nnn = UiTools.InputBox();
-            if (nnn.KeyChar == 'b')
+            var Choice = UiTools.InputBox();
+            if (Choice.KeyChar == 'b')
             {
                 ShowCommunityHome();
                 return;
             }
-            if (nnn.Key == ConsoleKey.LeftArrow)
+            if (Choice.Key == ConsoleKey.LeftArrow)
             {
                 if (Skip - 2 <= 0)
                 {
@@ -517,9 +517,9 @@ public static class EQCommunity
                 }
             }
 
-            if (nnn.Key == ConsoleKey.RightArrow)
+            if (Choice.Key == ConsoleKey.RightArrow)
             {
-                if (Invis)
+                if (EmptyPage)
                 {
                     ShowComments(PostId, Skip);
                 }
@@ -530,7 +530,7 @@ public static class EQCommunity
             }
             try
             {
-                ShowMessage(Results[int.Parse(nnn.KeyChar+"")-1].MessageId);
+                ShowMessage(Results[int.Parse(Choice.KeyChar+"")-1].MessageId);
             }
             catch
             {
@@ -667,11 +667,11 @@ public static class EQCommunity
         if (Message.From == LocalSelf || Message.To == LocalSelf || GetProfile(LocalSelf).Result.IsAdmin) Options.Add("X", "Delete message ❌ ");
 
         WriteControls(Options);
-        var b = UiTools.InputBox();
+        var Choice = UiTools.InputBox();
         try
         {
             // Load the page
-            switch (b.Key)
+            switch (Choice.Key)
             {
                 case ConsoleKey.B:
                     ShowCommunityHome();
@@ -906,8 +906,8 @@ public static class EQCommunity
             {"P", "Players 🦊 "},
             {"T", "Posts 📒 "},
         });
-        var h = UiTools.InputBox();
-        switch (h.KeyChar)
+        var Choice = UiTools.InputBox();
+        switch (Choice.KeyChar)
         {
             case 'b':
                 ShowCommunityHome();
@@ -966,7 +966,7 @@ public static class EQCommunity
         Console.WriteLine();
         try
         {
-            var Invis = false;
+            var EmptyPage = false;
             var Posts = Networking.Get<List<CommunityPost>>("api/community/posts/search/?q="+Uri.EscapeDataString(Q ?? "")+"&skip="+Skip, true)
                 .Result;
             if (Posts.Count == 0)
@@ -982,13 +982,13 @@ public static class EQCommunity
                     PostDate = DateTime.Now,
                     Title = "Final page!"
                 });
-                Invis = true;
+                EmptyPage = true;
             }
-            var o = false;
+            var Dark = false;
             var i = 0;
             foreach (var Post in Posts)
             {
-                if (!o)
+                if (!Dark)
                 {
                     Console.ForegroundColor = ConsoleColor.Magenta;
                 }
@@ -1000,7 +1000,7 @@ public static class EQCommunity
                 Console.WriteLine("#"+i);
                 ShowPost(Post);
                 WriteDivider();
-                o = !o;
+                Dark = !Dark;
             }
             Console.ForegroundColor = ConsoleColor.Magenta;
             Console.WriteLine();
@@ -1018,13 +1018,13 @@ public static class EQCommunity
                 {"→", "next page"}
             });
             Console.WriteLine("You can press a corresponding key to a post to view it");
-            var nnn = UiTools.InputBox();
-            if (nnn.KeyChar == 'b')
+            var Choice = UiTools.InputBox();
+            if (Choice.KeyChar == 'b')
             {
                 ShowCommunityHome();
                 return;
             }
-            if (nnn.Key == ConsoleKey.LeftArrow)
+            if (Choice.Key == ConsoleKey.LeftArrow)
             {
                 // Clamps at zero, so from Skip 5 the previous page starts at 0 instead of -4.
                 if (Skip - 9 <= 0)
@@ -1037,9 +1037,9 @@ public static class EQCommunity
                 }
             }
 
-            if (nnn.Key == ConsoleKey.RightArrow)
+            if (Choice.Key == ConsoleKey.RightArrow)
             {
-                if (Invis)
+                if (EmptyPage)
                 {
                     Search(Q, Skip);
                 }
@@ -1051,7 +1051,7 @@ public static class EQCommunity
             try
             {
                 // Only digits 1 to 9 can pick a result, which lines up with nine results per page.
-                ShowFullPost(Posts[int.Parse(nnn.KeyChar.ToString())-1].CommunityPostId);
+                ShowFullPost(Posts[int.Parse(Choice.KeyChar.ToString())-1].CommunityPostId);
             }
             catch
             {
@@ -1066,7 +1066,7 @@ public static class EQCommunity
 
     /// <summary>
     /// Profile search results. Paging and digit selection work the same way as Search, nine per
-    /// page. The list is named Posts but holds profiles.
+    /// page.
     /// </summary>
     private static void SearchProfiles(string Q, int Skip)
     {
@@ -1076,26 +1076,26 @@ public static class EQCommunity
         Console.WriteLine();
         try
         {
-            var Invis = false;
-            var Posts = Networking.Get<List<CommunityProfile>>("api/community/profile/search/?q="+Uri.EscapeDataString(Q ?? "")+"&skip="+Skip, true)
+            var EmptyPage = false;
+            var Profiles = Networking.Get<List<CommunityProfile>>("api/community/profile/search/?q="+Uri.EscapeDataString(Q ?? "")+"&skip="+Skip, true)
                 .Result;
-            if (Posts.Count == 0)
+            if (Profiles.Count == 0)
             {
                 // Placeholder for an empty page. Its ProfileId "none" is what a digit press would
                 // open.
-                Posts.Add(new CommunityProfile
+                Profiles.Add(new CommunityProfile
                 {
                     Username = "None",
                     Bio = "You're on the last page!",
                     ProfileId = "none"
                 });
-                Invis = true;
+                EmptyPage = true;
             }
-            var o = false;
+            var Dark = false;
             var i = 0;
-            foreach (var Post in Posts)
+            foreach (var Profile in Profiles)
             {
-                if (!o)
+                if (!Dark)
                 {
                     Console.ForegroundColor = ConsoleColor.Magenta;
                 }
@@ -1105,35 +1105,35 @@ public static class EQCommunity
                 }
                 i++;
                 Console.WriteLine("#"+i);
-                Console.Write("@"+Post.Username);
-                if (!string.IsNullOrEmpty(Post.Emoji))
+                Console.Write("@"+Profile.Username);
+                if (!string.IsNullOrEmpty(Profile.Emoji))
                 {
-                    Console.Write(" "+Post.Emoji);
+                    Console.Write(" "+Profile.Emoji);
                 }
                 // Pronouns are always shown in braces, even when empty.
-                Console.Write(" {"+Post.Pronouns+"} ");
-                if (Post.IsAdmin)
+                Console.Write(" {"+Profile.Pronouns+"} ");
+                if (Profile.IsAdmin)
                 {
                     Console.ForegroundColor = ConsoleColor.Red;
                     Console.Write("- [ADMIN] ");
                     Console.ForegroundColor = ConsoleColor.Magenta;
                 }
-                if (Post.IsModerator)
+                if (Profile.IsModerator)
                 {
                     Console.ForegroundColor = ConsoleColor.Cyan;
                     Console.Write("- [MODERATOR] ");
                     Console.ForegroundColor = ConsoleColor.Magenta;
                 }
-                if (Post.IsWriteBanned)
+                if (Profile.IsWriteBanned)
                 {
                     Console.ForegroundColor = ConsoleColor.Red;
                     UiTools.WriteAlertS("- [⚠️BANNED⚠️] ");
                     Console.ForegroundColor = ConsoleColor.Magenta;
                 }
                 Console.WriteLine();
-                WriteBio(Post.Bio);
+                WriteBio(Profile.Bio);
                 WriteDivider();
-                o = !o;
+                Dark = !Dark;
                 
             }
             Console.ForegroundColor = ConsoleColor.Magenta;
@@ -1152,13 +1152,13 @@ public static class EQCommunity
                 {"→", "next page"}
             });
             Console.WriteLine("You can press a corresponding key to a post to view it");
-            var nnn = UiTools.InputBox();
-            if (nnn.KeyChar == 'b')
+            var Choice = UiTools.InputBox();
+            if (Choice.KeyChar == 'b')
             {
                 ShowCommunityHome();
                 return;
             }
-            if (nnn.Key == ConsoleKey.LeftArrow)
+            if (Choice.Key == ConsoleKey.LeftArrow)
             {
                 if (Skip - 9 <= 0)
                 {
@@ -1170,9 +1170,9 @@ public static class EQCommunity
                 }
             }
 
-            if (nnn.Key == ConsoleKey.RightArrow)
+            if (Choice.Key == ConsoleKey.RightArrow)
             {
-                if (Invis)
+                if (EmptyPage)
                 {
                     SearchProfiles(Q, Skip);
                 }
@@ -1183,7 +1183,7 @@ public static class EQCommunity
             }
             try
             {
-                ShowProfile(Posts[int.Parse(nnn.KeyChar.ToString())-1].ProfileId);
+                ShowProfile(Profiles[int.Parse(Choice.KeyChar.ToString())-1].ProfileId);
             }
             catch
             {
@@ -1208,11 +1208,11 @@ public static class EQCommunity
         var P = GetProfile(ProfileId).Result;
         Console.Clear();
         // Check if we want to use the new layout :3
-        var PText = SplitTesting.GetGroup("CommunityProfile").Result;
+        var Layout = SplitTesting.GetGroup("CommunityProfile").Result;
         var New = false;
-        if (PText.Type == GroupType.General)
+        if (Layout.Type == GroupType.General)
         {
-            switch (PText.Name)
+            switch (Layout.Name)
             {
                 //    "OldLayout" (Default) => [A] Old plain
                 case "OldLayout":
@@ -1279,8 +1279,8 @@ public static class EQCommunity
         }
 
         WriteControls(Options);
-        var NNN = UiTools.InputBox();
-        switch (NNN.KeyChar)
+        var Choice = UiTools.InputBox();
+        switch (Choice.KeyChar)
         {
             case 'b':
                 ShowCommunityHome();
@@ -1356,9 +1356,9 @@ public static class EQCommunity
     /// </summary>
     private static void ShowNewProfile(CommunityProfile P)
     {
-        var A1 = "█▀▄  ▄▀█\r\n█▄▄▀▀▄▄█\r\n██▀▄▄▀██\r\n▀▄████▄▀";
+        var Logo = "█▀▄  ▄▀█\r\n█▄▄▀▀▄▄█\r\n██▀▄▄▀██\r\n▀▄████▄▀";
 
-        WriteProfile(A1);
+        WriteProfile(Logo);
         // Row 1 is the first art row. This assumes the screen was cleared just before, so the
         // box's top border sits on row 0.
         Console.CursorTop = 1;
@@ -1406,8 +1406,8 @@ public static class EQCommunity
     private static void ShowAlternateNewProfile(CommunityProfile P)
     {
         Console.Write(" EQ Community - Profile - @"+P.Username+" "+P.Emoji+"\n");
-        var A1 = "█▀▄  ▄▀█\r\n█▄▄▀▀▄▄█\r\n██▀▄▄▀██\r\n▀▄████▄▀";
-        WriteProfile(A1);
+        var Logo = "█▀▄  ▄▀█\r\n█▄▄▀▀▄▄█\r\n██▀▄▄▀██\r\n▀▄████▄▀";
+        WriteProfile(Logo);
         Console.CursorTop = 1;
         Console.CursorLeft = 12;
         Console.CursorLeft = 12;
@@ -1458,15 +1458,15 @@ public static class EQCommunity
         Console.WriteLine("Loading...");
         try
         {
-            var T = Networking.Get<CommunitySuccessResponse<CommunityProfile>>("api/community/profile/bio?bio="+Uri.EscapeDataString(Bio ?? ""))
+            var Result = Networking.Get<CommunitySuccessResponse<CommunityProfile>>("api/community/profile/bio?bio="+Uri.EscapeDataString(Bio ?? ""))
                 .Result;
-            if (T.Success)
+            if (Result.Success)
             {
-                ShowProfile(T.Item.ProfileId);
+                ShowProfile(Result.Item.ProfileId);
             }
             else
             {
-                FailWithError(T.Error);
+                FailWithError(Result.Error);
             }
         }
         catch
@@ -1475,7 +1475,7 @@ public static class EQCommunity
         }
     }
     /// <summary>
-    /// Pronouns are free text typed on one line. The name Bio is reused for that input.
+    /// Pronouns are free text typed on one line.
     /// </summary>
     private static async void ChangePronouns()
     {
@@ -1487,20 +1487,20 @@ public static class EQCommunity
         Console.WriteLine();
         WriteDivider();
         Console.CursorTop -= 2;
-        var Bio = Console.ReadLine();
+        var Pronouns = Console.ReadLine();
         Console.Clear();
         Console.WriteLine("Loading...");
         try
         {
-            var T = Networking.Get<CommunitySuccessResponse<CommunityProfile>>("api/community/profile/pronouns?pronouns="+Uri.EscapeDataString(Bio ?? ""))
+            var Result = Networking.Get<CommunitySuccessResponse<CommunityProfile>>("api/community/profile/pronouns?pronouns="+Uri.EscapeDataString(Pronouns ?? ""))
                 .Result;
-            if (T.Success)
+            if (Result.Success)
             {
-                ShowProfile(T.Item.ProfileId);
+                ShowProfile(Result.Item.ProfileId);
             }
             else
             {
-                FailWithError(T.Error);
+                FailWithError(Result.Error);
             }
         }
         catch
@@ -1525,20 +1525,20 @@ public static class EQCommunity
         // Set again here so emoji input is read as Unicode even if the encoding was changed since
         // the home screen.
         Console.InputEncoding = System.Text.Encoding.UTF8;
-        var Bio = Console.ReadLine();
+        var Emoji = Console.ReadLine();
         Console.Clear();
         Console.WriteLine("Loading...");
         try
         {
-            var T = Networking.Post<CommunitySuccessResponse<CommunityProfile>>("api/community/profile/emoji", Bio)
+            var Result = Networking.Post<CommunitySuccessResponse<CommunityProfile>>("api/community/profile/emoji", Emoji)
                 .Result;
-            if (T.Success)
+            if (Result.Success)
             {
-                ShowProfile(T.Item.ProfileId);
+                ShowProfile(Result.Item.ProfileId);
             }
             else
             {
-                FailWithError(T.Error);
+                FailWithError(Result.Error);
             }
         }
         catch
@@ -1799,16 +1799,16 @@ public static class EQCommunity
         Console.WriteLine("Loading...");
         try
         {
-            var T = Networking
+            var Result = Networking
                 .Get<CommunitySuccessResponse<CommunityPost>>("api/community/post?Title=" + Uri.EscapeDataString(Title ?? "") + "&Content=" + Uri.EscapeDataString(Content ?? ""))
                 .Result;
-            if (T.Success)
+            if (Result.Success)
             {
-                ShowFullPost(T.Item.CommunityPostId);
+                ShowFullPost(Result.Item.CommunityPostId);
             }
             else
             {
-                FailWithError(T.Error);
+                FailWithError(Result.Error);
             }
         }
         catch
@@ -1851,15 +1851,15 @@ public static class EQCommunity
                 {"B", "Back to menu 👈 "}
             });
             Console.WriteLine("You can press a corresponding key to a post to view it");
-            var nnn = UiTools.InputBox();
-            if (nnn.KeyChar == 'b')
+            var Choice = UiTools.InputBox();
+            if (Choice.KeyChar == 'b')
             {
                 ShowCommunityHome();
                 return;
             }
             try
             {
-                ShowFullPost(Posts[int.Parse(nnn.KeyChar.ToString())-1].CommunityPostId);
+                ShowFullPost(Posts[int.Parse(Choice.KeyChar.ToString())-1].CommunityPostId);
             }
             catch
             {
@@ -1885,7 +1885,7 @@ public static class EQCommunity
         Console.WriteLine();
         try
         {
-            var Invis = false;
+            var EmptyPage = false;
             var Posts = Networking.Get<List<CommunityPost>>("api/community/posts/by/"+Id+"?skip="+Skip, true).Result;
             if (Posts.Count == 0)
             {
@@ -1898,13 +1898,13 @@ public static class EQCommunity
                     PostDate = DateTime.Now,
                     Title = "Final page!"
                 });
-                Invis = true;
+                EmptyPage = true;
             }
-            var o = false;
+            var Dark = false;
             var i = 0;
             foreach (var Post in Posts)
             {
-                if (!o)
+                if (!Dark)
                 {
                     Console.ForegroundColor = ConsoleColor.Magenta;
                 }
@@ -1916,7 +1916,7 @@ public static class EQCommunity
                 Console.WriteLine("#"+i);
                 ShowPost(Post);
                 WriteDivider();
-                o = !o;
+                Dark = !Dark;
             }
             Console.ForegroundColor = ConsoleColor.Magenta;
             Console.WriteLine();
@@ -1934,13 +1934,13 @@ public static class EQCommunity
                 {"→", "next page"}
             });
             Console.WriteLine("You can press a corresponding key to a post to view it");
-            var nnn = UiTools.InputBox();
-            if (nnn.KeyChar == 'b')
+            var Choice = UiTools.InputBox();
+            if (Choice.KeyChar == 'b')
             {
                 ShowCommunityHome();
                 return;
             }
-            if (nnn.Key == ConsoleKey.LeftArrow)
+            if (Choice.Key == ConsoleKey.LeftArrow)
             {
                 if (Skip - 9 <= 0)
                 {
@@ -1952,9 +1952,9 @@ public static class EQCommunity
                 }
             }
 
-            if (nnn.Key == ConsoleKey.RightArrow)
+            if (Choice.Key == ConsoleKey.RightArrow)
             {
-                if (Invis)
+                if (EmptyPage)
                 {
                     ShowByUser(Id, Skip);
                 }
@@ -1965,7 +1965,7 @@ public static class EQCommunity
             }
             try
             {
-                ShowFullPost(Posts[int.Parse(nnn.KeyChar.ToString())-1].CommunityPostId);
+                ShowFullPost(Posts[int.Parse(Choice.KeyChar.ToString())-1].CommunityPostId);
             }
             catch
             {
@@ -1992,7 +1992,7 @@ public static class EQCommunity
         {
             var Post = GetPost(PostId).Result;
             ShowPost(Post);
-            var Dictionary = new Dictionary<string, string>
+            var Options = new Dictionary<string, string>
             {
                 {"B", "Back home 👈 "},
                 {"P", "View creator profile 🦊 "},
@@ -2007,11 +2007,11 @@ public static class EQCommunity
                     // call the same toggle request.
                     if (!Networking.Get<bool>("api/community/post/liked?PostId=" + Post.CommunityPostId).Result)
                     {
-                        Dictionary.Add("L", "Like 👍 ");
+                        Options.Add("L", "Like 👍 ");
                     }
                     else
                     {
-                        Dictionary.Add("U", "Un-Like 👎 ");
+                        Options.Add("U", "Un-Like 👎 ");
                     }
                 }
                 catch
@@ -2023,16 +2023,16 @@ public static class EQCommunity
 
                 if (GetProfile(LocalSelf).Result.IsAdmin)
                 {
-                    Dictionary.Add("X", "Delete ❌ ");
+                    Options.Add("X", "Delete ❌ ");
                 }
             }
             else
             {
-                Dictionary.Add("X", "Delete ❌ ");
+                Options.Add("X", "Delete ❌ ");
             }
-            WriteControls(Dictionary);
-            var nnn = UiTools.InputBox();
-            switch (nnn.KeyChar)
+            WriteControls(Options);
+            var Choice = UiTools.InputBox();
+            switch (Choice.KeyChar)
             {
                 case 'l':
                 case 'u':
