@@ -1564,8 +1564,8 @@ public static class EQCommunity
         TopBorder += "╮";
         Console.WriteLine(TopBorder);
         var Done = false;
-        var S = 0;
-        var S2 = 0;
+        var Column = 0;
+        var Index = 0;
         var EmptyLine = "│";
         for (var i = 0; i < Console.WindowWidth-2; i++)
         {
@@ -1577,33 +1577,33 @@ public static class EQCommunity
         while (!Done)
         {
             // Write L Padding, line start and start padding.
-            if (S == 0)
+            if (Column == 0)
             {
                 Console.Write("│   ");
             }
             // Check if done < content len, if it is break, write the end padding, write the failure line [or content less] for what ever reads.
-            if (S2 >= Bio.Length)
+            if (Index >= Bio.Length)
             {
                 Done = true;
                 break;
             }
             // Else:
-            // Add to s, check if s is maxwidth -7, and write the end padding and end line
-            S++;
-            if (S == (Console.WindowWidth - 7))
+            // Add to Column, check if Column is maxwidth -7, and write the end padding and end line
+            Column++;
+            if (Column == (Console.WindowWidth - 7))
             {
                 Console.Write("   │");
             }
-            // Check if s <= max, continue.
-            else if (S <= Console.WindowWidth - 7)
+            // Check if Column <= max, continue.
+            else if (Column <= Console.WindowWidth - 7)
             {
                 // Add the character to the body.
-                Console.Write(Bio[S2++]);
+                Console.Write(Bio[Index++]);
             }
-            // Check if s == maxwidth-4, make a new line, write start of line and start padding.
-            if (S == Console.WindowWidth - 4)
+            // Check if Column == maxwidth-4, make a new line, write start of line and start padding.
+            if (Column == Console.WindowWidth - 4)
             {
-                S = 0;
+                Column = 0;
             }
         }
         // If it gets here, write the rest of the line.
@@ -1629,7 +1629,7 @@ public static class EQCommunity
     
     /// <summary>
     /// Draws text in a box the full window width. At width 80, each content row is "│   " + up to
-    /// 72 characters + "   │" = 80 columns. S counts positions in the current row and S2 is the
+    /// 72 characters + "   │" = 80 columns. Column counts positions in the current row and Index is the
     /// index into Content.
     /// </summary>
     public static void WriteContent(string Content)
@@ -1642,8 +1642,8 @@ public static class EQCommunity
         TopBorder += "╮";
         Console.WriteLine(TopBorder);
         var Done = false;
-        var S = 0;
-        var S2 = 0;
+        var Column = 0;
+        var Index = 0;
         var EmptyLine = "│";
         for (var i = 0; i < Console.WindowWidth-2; i++)
         {
@@ -1657,35 +1657,35 @@ public static class EQCommunity
         while (!Done)
         {
             // Write L Padding, line start and start padding.
-            if (S == 0)
+            if (Column == 0)
             {
                 Console.Write("│   ");
             }
             // Check if done < content len, if it is break, write the end padding, write the failure line [or content less] for what ever reads.
-            if (S2 >= Content.Length)
+            if (Index >= Content.Length)
             {
                 Done = true;
                 break;
             }
             // Else:
-            // Add to s, check if s is maxwidth -7, and write the end padding and end line
-            S++;
+            // Add to Column, check if Column is maxwidth -7, and write the end padding and end line
+            Column++;
             // At width 80, position 73 writes the right padding and edge. Position 76 (width - 4)
-            // resets S, so the next pass starts a new row with its left edge.
-            if (S == (Console.WindowWidth - 7))
+            // resets Column, so the next pass starts a new row with its left edge.
+            if (Column == (Console.WindowWidth - 7))
             {
                 Console.Write("   │");
             }
-            // Check if s <= max, continue.
-            else if (S <= Console.WindowWidth - 7)
+            // Check if Column <= max, continue.
+            else if (Column <= Console.WindowWidth - 7)
             {
                 // Add the character to the body.
-                Console.Write(Content[S2++]);
+                Console.Write(Content[Index++]);
             }
-            // Check if s == maxwidth-4, make a new line, write start of line and start padding.
-            if (S == Console.WindowWidth - 4)
+            // Check if Column == maxwidth-4, make a new line, write start of line and start padding.
+            if (Column == Console.WindowWidth - 4)
             {
-                S = 0;
+                Column = 0;
             }
         }
         // If it gets here, write the rest of the line.
@@ -1720,26 +1720,26 @@ public static class EQCommunity
         }
         TopBorder += "╮";
         Console.WriteLine(TopBorder);
-        var s = 0;
-        // s counts characters and s2 is a threshold that drops by one each time it is reached.
+        var Count = 0;
+        // Count counts characters, and Threshold drops by one each time it is reached.
         // Characters past the threshold are drawn in the darker shade, and the colour goes back to
         // the main shade every 8 characters. This assumes 8-character art lines.
-        var s2 = 8;
+        var Threshold = 8;
         foreach (var L in Content.Split("\r\n"))
         {
             Console.Write("│ ");
             foreach (var C in L)
             {
                 Console.Write(C);
-                s++;
-                if (s >= s2)
+                Count++;
+                if (Count >= Threshold)
                 {
-                    s2--;
+                    Threshold--;
                     Console.ForegroundColor = ConsoleColor.DarkMagenta;
                 }
-                if (s == 8)
+                if (Count == 8)
                 {
-                    s = 0;
+                    Count = 0;
                     Console.ForegroundColor = ConsoleColor.Magenta;
                 }
             }
@@ -2585,8 +2585,8 @@ public static class EQCommunity
         TopBorder += "╮";
         Console.WriteLine(TopBorder);
         var Done = false;
-        var S = 0;
-        var S2 = 0;
+        var Column = 0;
+        var Index = 0;
         var EmptyLine = "│";
         for (var i = 0; i < Console.WindowWidth-2; i++)
         {
@@ -2598,33 +2598,33 @@ public static class EQCommunity
         while (!Done)
         {
             // Write L Padding, line start and start padding.
-            if (S == 0)
+            if (Column == 0)
             {
                 Console.Write("│   ");
             }
             // Check if done < content len, if it is break, write the end padding, write the failure line [or content less] for what ever reads.
-            if (S2 >= P.Content.Length)
+            if (Index >= P.Content.Length)
             {
                 Done = true;
                 break;
             }
             // Else:
-            // Add to s, check if s is maxwidth -7, and write the end padding and end line
-            S++;
-            if (S == (Console.WindowWidth - 7))
+            // Add to Column, check if Column is maxwidth -7, and write the end padding and end line
+            Column++;
+            if (Column == (Console.WindowWidth - 7))
             {
                 Console.Write("   │");
             }
-            // Check if s <= max, continue.
-            else if (S <= Console.WindowWidth - 7)
+            // Check if Column <= max, continue.
+            else if (Column <= Console.WindowWidth - 7)
             {
                 // Add the character to the body.
-                Console.Write(P.Content[S2++]);
+                Console.Write(P.Content[Index++]);
             }
-            // Check if s == maxwidth-4, make a new line, write start of line and start padding.
-            if (S == Console.WindowWidth - 4)
+            // Check if Column == maxwidth-4, make a new line, write start of line and start padding.
+            if (Column == Console.WindowWidth - 4)
             {
-                S = 0;
+                Column = 0;
             }
         }
         // If it gets here, write the rest of the line.
