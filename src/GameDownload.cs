@@ -110,8 +110,8 @@ namespace ZenlaLor
             Console.Write("> ");
             string Username = Console.ReadLine();
             Console.WriteLine("starting DepotDownloader...");
-            Process Dir = Process.Start(TempDirectory + "DepotDownloader.exe", "-app 471710 -depot 471711 -manifest " + VersionManifest + " -username \"" + Username + "\" -dir \"" + DataPath + "\\" + VersionManifest + "\"");
-            Dir.WaitForExit();
+            Process DepotDownloader = Process.Start(TempDirectory + "DepotDownloader.exe", "-app 471710 -depot 471711 -manifest " + VersionManifest + " -username \"" + Username + "\" -dir \"" + DataPath + "\\" + VersionManifest + "\"");
+            DepotDownloader.WaitForExit();
             Console.WriteLine("^ Was that a success? Press 'N' to try again, or 'Y' to continue");
             ConsoleKeyInfo Confirm = UiTools.InputBox();
             Thread.Sleep(250);

@@ -14,9 +14,9 @@ namespace ZenlaLor
             if (Cache)
             {
                 // An empty cached body counts as a miss, so it is fetched again.
-                string? Get = GetCached(Url);
-                if (!string.IsNullOrEmpty(Get))
-                    return Get;
+                string? Cached = GetCached(Url);
+                if (!string.IsNullOrEmpty(Cached))
+                    return Cached;
             }
 
             string Value = await Client.GetStringAsync(ApiUrl + Url);
@@ -84,9 +84,9 @@ namespace ZenlaLor
         {
             if (Cache)
             {
-                string? Get = GetCached(Url);
-                if (!string.IsNullOrEmpty(Get))
-                    return JsonSerializer.Deserialize<T>(Get);
+                string? Cached = GetCached(Url);
+                if (!string.IsNullOrEmpty(Cached))
+                    return JsonSerializer.Deserialize<T>(Cached);
             }
 
             HttpRequestMessage Message = new HttpRequestMessage(HttpMethod.Get, ApiUrl + Url);

@@ -316,9 +316,9 @@ class Program
 
             #endregion
 
-            ConsoleKeyInfo Key1 = UiTools.InputBox();
+            ConsoleKeyInfo Key = UiTools.InputBox();
 
-            switch (Key1.KeyChar)
+            switch (Key.KeyChar)
             {
                 case '1':
                     GameStart.StartSelectedBuild();

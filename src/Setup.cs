@@ -595,12 +595,12 @@ namespace ZenlaLor
 			// entry without writing the file.
 			if (UsesServer.KeyChar == 'y')
 			{
-				OpenFileDialog FileSelect2 = new OpenFileDialog();
-				FileSelect2.Title = "Select a server EXE";
-				FileSelect2.DefaultExt = "exe";
-				if (FileSelect2.ShowDialog() == DialogResult.OK)
+				OpenFileDialog ServerSelect = new OpenFileDialog();
+				ServerSelect.Title = "Select a server EXE";
+				ServerSelect.DefaultExt = "exe";
+				if (ServerSelect.ShowDialog() == DialogResult.OK)
 				{
-					ServerEXE = FileSelect2.FileName;
+					ServerEXE = ServerSelect.FileName;
 				}
 				else
 				{

@@ -259,11 +259,11 @@ internal static class Themes
         Console.WriteLine("Input a new theme name");
         Console.Write(">");
         Console.CursorVisible = true;
-        var Temp = Console.ReadLine();
+        var Name = Console.ReadLine();
         Console.CursorVisible = false;
         // Empty input still yields a non-empty name.
-        if (string.IsNullOrEmpty(Temp)) Temp = "No name :p";
-        return Temp;
+        if (string.IsNullOrEmpty(Name)) Name = "No name :p";
+        return Name;
     }
 
     private static void FindThemes()
