@@ -880,11 +880,7 @@ public static class EQCommunity
 
     private static void Testing()
     {
-        var main = "HELLO PEOPLE!";
-        var title = "we are gaming for real";
-        var buttons = MessageBoxButtons.OK;
-        var icons = MessageBoxIcon.Warning;
-        MessageBox.Show(main,title,buttons, icons);
+        MessageBox.Show("HELLO PEOPLE!", "we are gaming for real", MessageBoxButtons.OK, MessageBoxIcon.Warning);
         // The message box leaves its synchronization context on this thread under Mono (see Setup.Settings).
         WindowsFormsSynchronizationContext.Uninstall();
         ShowCommunityHome();
@@ -1409,7 +1405,6 @@ public static class EQCommunity
         var Logo = "█▀▄  ▄▀█\r\n█▄▄▀▀▄▄█\r\n██▀▄▄▀██\r\n▀▄████▄▀";
         WriteProfile(Logo);
         Console.CursorTop = 1;
-        Console.CursorLeft = 12;
         Console.CursorLeft = 12;
         Console.Write(" {"+P.Pronouns+"} ");
         Console.CursorTop++;

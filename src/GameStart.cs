@@ -66,9 +66,7 @@ namespace ZenlaLor
                 ConsoleKeyInfo K = UiTools.InputBox();
                 try
                 {
-                    char N = K.KeyChar;
-
-                    int Num = int.Parse(N + "");
+                    int Num = int.Parse(K.KeyChar + "");
                     SelectedVersion = Valid[Num - 1];
                 }
                 catch
@@ -105,7 +103,7 @@ namespace ZenlaLor
                 }
 
 
-                Process Game = Process.Start(new ProcessStartInfo(DataPath + "\\" + VersionManifest + "\\" + GameExeName, "+forcemode:" + GM)
+                Process.Start(new ProcessStartInfo(DataPath + "\\" + VersionManifest + "\\" + GameExeName, "+forcemode:" + GM)
                 {
                     WorkingDirectory = DataPath + "\\" + VersionManifest,
                     UseShellExecute = true
@@ -154,7 +152,7 @@ namespace ZenlaLor
 
                     });
 
-                Process Game = Process.Start(new ProcessStartInfo(SelectedVersion.LocalPath, "+forcemode:" + GM)
+                Process.Start(new ProcessStartInfo(SelectedVersion.LocalPath, "+forcemode:" + GM)
                 {
                     WorkingDirectory = Path.GetDirectoryName(SelectedVersion.LocalPath)!,
                     UseShellExecute = true

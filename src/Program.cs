@@ -172,8 +172,7 @@ class Program
 
         if (string.IsNullOrEmpty(Config.GetString("DataPath")))
         {
-            var newpath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\EpicQuest";
-            Config.SetString("DataPath", newpath);
+            Config.SetString("DataPath", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\EpicQuest");
         }
 
         //Current Alert System (shows latest alert if you havent seen it yet)

@@ -345,7 +345,7 @@ namespace ZenlaLor
 				// 7 colours, pressing 8 or 9 also picks COLORFUL; pressing 0 gives index -1, which
 				// throws and reopens the picker.
 				int NewNum = int.Parse(Input.KeyChar.ToString());
-				if (int.Parse(Input.KeyChar.ToString()) < (Colors.Count + 1))
+				if (NewNum < (Colors.Count + 1))
                 {
 					Config.SetString("CurrentColor", Colors[NewNum - 1].ToString());
 				} else

@@ -86,9 +86,6 @@ $$ |  $$ |$$ |      $$ |$$   ____|$$ |  $$ |$$ |$$\$$  __$$ |$$ |$$\ $$ |$$ |  $
 
         public static string HashString(string input)
         {
-            // This HMAC instance is unused; the result is an unkeyed SHA-256 as Base64.
-            HMACSHA512 hmac = new HMACSHA512();
-
             using (HashAlgorithm hash = SHA256.Create())
             {
                 return Convert.ToBase64String(hash.ComputeHash(Encoding.UTF8.GetBytes(input)));
